@@ -1,0 +1,10 @@
+using System.Windows;
+using System.Windows.Markup;
+
+namespace MvvmTest {
+    /// <summary>
+    /// Interaction logic for App.xaml
+    /// </summary>
+    public partial class App : Application {
+    }
+}
