@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Media;
 using System.Collections.Generic;
 using System.Windows.Markup;
@@ -32,7 +33,7 @@ namespace MvvmTest {
         /// <summary>
         /// Walks backwards so RemoveAt does not shift entries that are still to be checked.
         /// </summary>
-        protected void Unregister2 (Page page) {
+        protected virtual void Unregister2 (Page page) {
             for (int i = elements.Count - 1 ; i >= 0 ; i--)
                 if (elements [i] . page == page)
                     elements.RemoveAt (i);
@@ -67,6 +68,8 @@ namespace MvvmTest {
                 foreach (Element e in elements)
                     if (this is ProxyTextBlock)
                         e.asTextBlock.Foreground = value.GetBrush (e.page);
+                    else if (this is ProxyBorder)
+                        e.asBorder.SetValue (TextElement.ForegroundProperty, value.GetBrush (e.page));
                     else
                         e.asControl.Foreground = value.GetBrush (e.page);
             }
@@ -115,8 +118,8 @@ namespace MvvmTest {
         }
 
         /// <summary>
-        /// A page that is not registered is ignored. Element entries for the page are dropped, but
-        /// the Click and TextChanged handlers attached during registration stay on its controls.
+        /// A page that is not registered is ignored. Element entries for the page are dropped, and
+        /// the Click and TextChanged handlers attached during registration are detached.
         /// </summary>
         public static void Unregister (Page page) {
             if (registeredPages.Contains (page)) {
@@ -205,6 +208,13 @@ namespace MvvmTest {
                         elements.Add (new Element (e, page));
                         (e as Button) . Click += Click2;
                     }
+            }
+
+            protected override void Unregister2 (Page page) {
+                    foreach (Element e in elements)
+                        if (e.page == page)
+                            e.asButton.Click -= Click2;
+                    base.Unregister2 (page);
             }
 
 
@@ -314,6 +324,13 @@ namespace MvvmTest {
                             elements.Add (new Element (e, page));
                         (e as TextBox) . TextChanged += TextChanged2;
                     }
+            }
+
+            protected override void Unregister2 (Page page) {
+                    foreach (Element e in elements)
+                        if (e.page == page)
+                            e.asTextBox.TextChanged -= TextChanged2;
+                    base.Unregister2 (page);
             }
             
             /// <summary>
