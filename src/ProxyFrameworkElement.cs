@@ -175,13 +175,13 @@ namespace MvvmTest {
                   /// The casts throw if the proxy type and the stored control disagree. Register2
                   /// only stores controls of the matching type, which prevents that.
                   /// </summary>
-                  public Border       asBorder     { get { return         (Border) (object) element ; } }
-                    public Button       asButton     { get { return         (Button) (object) element ; } }
-                    public Control      asControl    { get { return        (Control) (object) element ; } }
-                    public ProgressBar  asProgressBar{ get { return   (ProgressBar) (object) element ; } }
-                    public TabItem      asTabItem    { get { return       (TabItem) (object) element ; } }
-                    public TextBlock    asTextBlock  { get { return     (TextBlock) (object) element ; } }
-                    public TextBox      asTextBox    { get { return       (TextBox) (object) element ; } }
+                  public Border       asBorder     { get { return         (Border) element ; } }
+                    public Button       asButton     { get { return         (Button) element ; } }
+                    public Control      asControl    { get { return        (Control) element ; } }
+                    public ProgressBar  asProgressBar{ get { return   (ProgressBar) element ; } }
+                    public TabItem      asTabItem    { get { return       (TabItem) element ; } }
+                    public TextBlock    asTextBlock  { get { return     (TextBlock) element ; } }
+                    public TextBox      asTextBox    { get { return       (TextBox) element ; } }
         }
     }
 
